@@ -1,0 +1,108 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+
+namespace TelveLia.Toolkits
+{
+    class WeightHelper
+    {
+        /// <summary>
+        /// Signature of WeightChange handlers; each receives the previous and the new weight.
+        /// </summary>
+        public delegate void DG_ReaderWeight(ReaderWeightArgs args);
+        private DG_ReaderWeight _weightChange;
+
+        public event DG_ReaderWeight WeightChange
+        {
+            add
+            {
+                // Lock-free subscribe: retry Combine until no other thread has replaced the
+                // delegate between the read and the CompareExchange.
+                var helper = _weightChange;
+
+                DG_ReaderWeight comparand, value2;
+                do
+                {
+                    comparand = helper;
+                    value2 = (DG_ReaderWeight)Delegate.Combine(comparand, value);
+                    helper = Interlocked.CompareExchange(ref _weightChange, value2, comparand);
+                }
+                while (comparand != helper);
+            }
+            remove
+            {
+                // Same retry loop as add, using Remove; removing a handler that is not subscribed
+                // leaves the list unchanged.
+                var helper = _weightChange;
+
+                DG_ReaderWeight comparand, value2;
+                do
+                {
+                    comparand = helper;
+                    value2 = (DG_ReaderWeight)Delegate.Remove(comparand, value);
+                    helper = Interlocked.CompareExchange(ref _weightChange, value2, comparand);
+                }
+                while (comparand != helper);
+            }
+        }
+        /// <summary>
+        /// Last reported weight; starts at 0 so the first reading always differs from it and is
+        /// raised.
+        /// </summary>
+        float oldWeight = 0f;
+        /// <summary>
+        /// 开始称重
+        /// </summary>
+        public void BeginReader() {
+            // Background thread, so the endless read loop does not keep the process alive after
+            // the UI closes.
+            Thread thread = new Thread(Reader);
+            thread.IsBackground = true;
+            thread.Start();
+            return;
+        }
+        private void Reader(object o)
+        {
+            while (true)
+            {
+                // Whole numbers from 1 to 99; Random seeded from the clock in a new instance each
+                // pass can repeat the previous value.
+                var newWeight = new Random().Next(1, 100);
+                // An equal reading is skipped without sleeping, so the loop retries at once until
+                // the value changes.
+                if (System.Math.Abs(oldWeight - newWeight) < 0.00001)
+                    continue;
+                ReaderWeightArgs args = new ReaderWeightArgs()
+                {
+                    OldWeight = oldWeight,
+                    NewWeight = newWeight,
+                };
+                oldWeight = newWeight;
+                // Handlers run on this worker thread, not the UI thread.
+                if (_weightChange != null)
+                {
+                    _weightChange(args);
+                }
+                Thread.Sleep(1000);
+            }
+        }
+
+    }
+
+    class ReaderWeightArgs
+    {
+        float oldWeight;
+        public float OldWeight
+        {
+            get { return oldWeight; }
+            set { oldWeight = value; }
+        }
+
+        float newWeight;
+        public float NewWeight
+        {
+            get { return newWeight; }
+            set { newWeight = value; }
+        }
+    }
+}
