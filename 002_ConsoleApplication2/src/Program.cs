@@ -3,6 +3,7 @@ using System.Text;
 using System.Threading;
 using System.Runtime.InteropServices;
 using System.Data.SqlClient;
+using System.Configuration;
 using System.Drawing.Imaging;
 
 namespace ConsoleApplication2
@@ -232,7 +233,7 @@ namespace ConsoleApplication2
                     String tableName = "[" + ("##rdp_idcard_" + args[0] + "_" + args[1]).Replace("]", "]]") + "]";
                     //创建表
 
-                    SqlConnection con = new SqlConnection("Data Source=203.0.113.10,8030;Initial Catalog=IDCard;User ID=<db-user>;password=<db-password>");                    
+                    SqlConnection con = new SqlConnection(ConfigurationManager.ConnectionStrings["IDCard"].ConnectionString);                    
                     try
                     {
                         con.Open();
