@@ -64,7 +64,7 @@ namespace TelveLia.Toolkits
             {
                 MessageModel.MessageModel msgModel = new MessageModel.MessageModel()
                 {
-                    CommandType = MessageModel.CmdType.YPNews,
+                    CommandType = MessageModel.CmdType.GetYPNews,
                     CustID = custID,
                     UserID = uid,
                     AppVersion = sysPubValue.AppVersion,

@@ -388,11 +388,11 @@ namespace TelveLia.ViewModel
                 // accepted. Any other value shows a message and keeps the server's print mode.
                 if (ConfigurationManager.AppSettings["PrintMode"].Trim() == "drive")
                 {
-                    sysPubValue.PrintModel = PrintModel.LocalPrint;
+                    sysPubValue.PrintModel = PrintModel.drive;
                 }
                 else if (ConfigurationManager.AppSettings["PrintMode"].Trim() == "thinprint")
                 {
-                    sysPubValue.PrintModel = PrintModel.ThinPrint;
+                    sysPubValue.PrintModel = PrintModel.thinprint;
                 }
                 else
                 {
