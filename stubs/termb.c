@@ -40,13 +40,13 @@ int Authenticate(void)
     if (!f) return -1;
     memset(fields, 0, sizeof fields);
     while (fgets(line, sizeof line, f)) {
-        char *eq = strchr(line, '=');
+        char *key = strncmp(line, "\xEF\xBB\xBF", 3) == 0 ? line + 3 : line; /* UTF-8 BOM */
+        char *eq = strchr(key, '=');
         if (!eq) continue;
         *eq = '\0';
-        line[strcspn(line, "\r")] = '\0';
         eq[1 + strcspn(eq + 1, "\r\n")] = '\0';
         for (int i = 0; i < NKEYS; i++)
-            if (strcmp(line, keys[i]) == 0) copyOut(fields[i], eq + 1, sizeof fields[i]);
+            if (strcmp(key, keys[i]) == 0) copyOut(fields[i], eq + 1, sizeof fields[i]);
     }
     fclose(f);
     lastInode = st.st_ino;
