@@ -35,8 +35,13 @@ namespace TelveLia
             Controls.Add(rdpClient);
             Controls.Add(toolPanel);
 
-            DataBindings.Add("Text", viewModel, "Title");
-            toolPanel.DataBindings.Add("Enabled", viewModel, "Enable");
+            // The view follows the view model's change notifications.
+            viewModel.PropertyChanged += (sender, e) =>
+            {
+                Text = viewModel.Title;
+                toolPanel.Enabled = viewModel.Enable;
+            };
+            toolPanel.Enabled = viewModel.Enable;
             viewModel.Title = sysPubValue.CompanyName;
             Load += frmMain_Load;
             FormClosing += (sender, e) => weightHelper.WeightChange -= weightHelper_WeightChange;

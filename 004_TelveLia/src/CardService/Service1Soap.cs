@@ -1,7 +1,7 @@
 namespace TelveLia.CardService
 {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
-    [System.ServiceModel.ServiceContractAttribute(Namespace = "http://tempuri.org/", ConfigurationName = "CardService.Service1Soap")]
+    [System.ServiceModel.ServiceContractAttribute(Namespace = "http://tempuri.org/")]
     public interface Service1Soap
     {
         [System.ServiceModel.OperationContractAttribute(Action = "http://tempuri.org/HelloWord", ReplyAction = "*")]

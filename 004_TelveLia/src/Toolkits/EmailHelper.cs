@@ -35,7 +35,7 @@ namespace TelveLia.Toolkits
                 From = ConfigurationManager.AppSettings["EmailFrom"],
                 To = ConfigurationManager.AppSettings["EmailTo"],
                 Subject = sysPubValue.AppType + sysPubValue.AppVersion + " 错误报告 公司名称：" + sysPubValue.CompanyName + ",注册号：" + sysPubValue.CustRegisterNo,
-                Body = "本机IP：" + sysPubValue.LocalIP + "\r\n" + text
+                Body = text
             };
         }
     }
