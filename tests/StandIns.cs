@@ -15,6 +15,8 @@ namespace Tests
     public class StandIns : IDisposable
     {
         public static readonly string Root = FindRoot();
+        /// <summary>Longer than one receive buffer, so the reply arrives in several chunks.</summary>
+        public static readonly string News = "今日新闻：" + new string('新', 10000);
         public readonly string Dir = Path.Combine(Path.GetTempPath(), "telvelia-tests-" + Guid.NewGuid().ToString("N"));
         readonly List<Process> processes = new List<Process>();
 
@@ -23,7 +25,7 @@ namespace Tests
             Directory.CreateDirectory(Dir);
             File.WriteAllText(Path.Combine(Dir, "customers.txt"),
                 "C01|13800000001|测试物流有限公司|10.1.1.1|3390|CORP|user01|pw01|D:\\App\\App.exe|drive|0\n", System.Text.Encoding.UTF8);
-            File.WriteAllText(Path.Combine(Dir, "news.txt"), "今日新闻：系统升级", System.Text.Encoding.UTF8);
+            File.WriteAllText(Path.Combine(Dir, "news.txt"), News, System.Text.Encoding.UTF8);
             Start(8030, "python3", Quote(Path.Combine(Root, "stubs", "tds_server.py")) + " idcard.db");
             Start(8031, "mono", Quote(Path.Combine(Root, "stubs", "AppServer", "bin", Config, "net48", "AppServer.exe")) + " customers.txt news.txt");
             Start(8032, "python3", Quote(Path.Combine(Root, "stubs", "card_service.py")) + " card_uploads.jsonl");
@@ -83,6 +85,7 @@ namespace Tests
                 process.Kill();
                 process.WaitForExit();
             }
+            Directory.Delete(Dir, true);
         }
     }
 

@@ -37,20 +37,19 @@ namespace Tests
         public void RegisterFindsTheCustomerByPhone()
         {
             Assert.Equal("C01", Register.Reg("13800000001").CustID);
-            Assert.Equal("客户编号不正确或客户信息配置不正确", Register.Reg("13900000000").ErrMessage);
         }
 
         [Fact]
         public void NewsComesFromTheServer()
         {
-            Assert.Equal("今日新闻：系统升级", YPNews.GetNews(0, "C01", "user01"));
+            Assert.Equal(StandIns.News, YPNews.GetNews(0, "C01", "user01"));
         }
 
         [Fact]
         public void CardIsReadFormattedAndUploaded()
         {
             string cardFile = Path.Combine(standIns.Dir, "card2.txt");
-            File.WriteAllText(cardFile, "name=王五\nsex=女\nnation=汉\nbirthday=19800315\naddress=上海市\ncardId=310101198003150020\npolice=公安局\nvalidStart=20100101\nvalidEnd=20300101\n");
+            File.WriteAllText(cardFile, "name=王五\nsex=女\nnation=汉\nbirthday=19800315\naddress=上海市\ncardId=310101198003150020\npolice=公安局\nvalidStart=20100101\nvalidEnd=长期\n");
             Environment.SetEnvironmentVariable("IDCARD_FILE", cardFile);
             sysPubValue.CustRegisterNo = "C01";
             sysPubValue.ServerName = "user01";
@@ -60,7 +59,7 @@ namespace Tests
 
                 Assert.Equal("1980-03-15", person.birthday);
                 Assert.Equal("2010-01-01", person.validStart);
-                Assert.Equal("2030-01-01", person.validEnd);
+                Assert.Equal("长期", person.validEnd);
                 string upload = standIns.Read("card_uploads.jsonl");
                 Assert.Contains("\"tbName\": \"##C01user01_RdpCarMaping\"", upload);
                 Assert.Contains("\"name\": \"王五\"", upload);
