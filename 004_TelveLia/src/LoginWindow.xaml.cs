@@ -1,4 +1,3 @@
-using System;
 using System.Configuration;
 using System.Threading.Tasks;
 using System.Windows;
@@ -18,13 +17,12 @@ namespace TelveLia
             InitializeComponent();
         }
 
-        private void Window_Loaded(object sender, RoutedEventArgs e)
+        private async void Window_Loaded(object sender, RoutedEventArgs e)
         {
-            // The news is fetched off the UI thread; a failure reaches the application's
-            // DispatcherUnhandledException when the result is read back here.
+            // The news is fetched off the UI thread; a failure is rethrown here, on the UI thread,
+            // and so reaches the application's DispatcherUnhandledException.
             LoginViewModel viewModel = (LoginViewModel)DataContext;
-            Task.Run(() => YPNews.GetNews(sysPubValue.HaveDog, sysPubValue.CustRegisterNo, sysPubValue.ServerName))
-                .ContinueWith(news => viewModel.News = news.Result, TaskScheduler.FromCurrentSynchronizationContext());
+            viewModel.News = await Task.Run(() => YPNews.GetNews(sysPubValue.HaveDog, sysPubValue.CustRegisterNo, sysPubValue.ServerName));
         }
     }
 }
