@@ -13,10 +13,11 @@ namespace Tests
         readonly StandIns standIns;
         public ConsoleApplication2Tests(StandIns standIns) { this.standIns = standIns; }
 
-        Process Run(string workDir, string cardFile)
+        static readonly string Exe = Path.Combine(StandIns.Root, "002_ConsoleApplication2", "bin", StandIns.Config, "net48", "ConsoleApplication2.exe");
+
+        Process Run(string workDir, string cardFile, string exe = null)
         {
-            var start = new ProcessStartInfo("mono",
-                "'" + Path.Combine(StandIns.Root, "002_ConsoleApplication2", "bin", StandIns.Config, "net48", "ConsoleApplication2.exe") + "' C1 bob")
+            var start = new ProcessStartInfo("mono", "'" + (exe ?? Exe) + "' C1 bob")
             { WorkingDirectory = workDir, UseShellExecute = false };
             start.EnvironmentVariables["LD_LIBRARY_PATH"] = Path.Combine(StandIns.Root, "stubs");
             if (cardFile == null)
@@ -75,6 +76,34 @@ namespace Tests
             var program = Run(workDir, null);
             Assert.True(program.WaitForExit(30000));
             Assert.Contains("没有扫描到端口!", File.ReadAllText(Path.Combine(workDir, "log.txt")));
+        }
+
+        [Fact]
+        public void DatabaseDownIsLoggedAndPollingGoesOn()
+        {
+            string workDir = Path.Combine(standIns.Dir, "nodb");
+            Directory.CreateDirectory(workDir);
+            string exe = Path.Combine(workDir, "ConsoleApplication2.exe");
+            File.Copy(Exe, exe);
+            File.WriteAllText(exe + ".config", File.ReadAllText(Exe + ".config").Replace("127.0.0.1,8030", "127.0.0.1,8039;Connect Timeout=2"));
+            string cardFile = Path.Combine(workDir, "card.txt");
+            PlaceCard(cardFile, "张三", "19900102");
+            var program = Run(workDir, cardFile, exe);
+            string log = "";
+            for (int i = 0; i < 200 && !log.Contains("连接数据库失败!") && !program.HasExited; i++)
+            {
+                Thread.Sleep(100);
+                log = File.Exists(Path.Combine(workDir, "log.txt")) ? File.ReadAllText(Path.Combine(workDir, "log.txt")) : "";
+            }
+            Thread.Sleep(500);
+            bool running = !program.HasExited;
+            if (running)
+            {
+                program.Kill();
+                program.WaitForExit();
+            }
+            Assert.Contains("连接数据库失败!", log);
+            Assert.True(running);
         }
     }
 }

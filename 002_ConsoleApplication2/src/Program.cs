@@ -294,6 +294,12 @@ namespace ConsoleApplication2
                         }
                         
                     }
+                    catch(SqlException ex)
+                    {
+                        logHelper.Write("连接数据库失败!"+ex.Message);
+                        Thread.Sleep(100);
+                        continue;
+                    }
                     finally
                     {
                         con.Close();
