@@ -137,8 +137,8 @@ namespace TelveLia.Toolkits
             // With CustRegisterNo "C01" and ServerName "S1" this gives "##C01S1_RdpCarMaping". A
             // null field adds nothing.
             string tbName =   "##" + sysPubValue.CustRegisterNo + sysPubValue.ServerName + "_RdpCarMaping";
-            Service1SoapClient clientProxy = new Service1SoapClient();
-            using (System.IO.FileStream imgFile = new System.IO.FileStream(ImagePath, System.IO.FileMode.Open))
+            using (Service1SoapClient clientProxy = new Service1SoapClient())
+            using (System.IO.FileStream imgFile = new System.IO.FileStream(ImagePath, System.IO.FileMode.Open, System.IO.FileAccess.Read))
             {
                 int dataLength = (int)imgFile.Length;
                 byte[] datab = new byte[dataLength];

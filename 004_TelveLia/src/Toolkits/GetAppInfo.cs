@@ -77,6 +77,7 @@ namespace TelveLia.Toolkits
         {
             msgModel.AppVersion = sysPubValue.AppVersion;
             reply = null;
+            autoEvent.Reset();
             client.SendMessage(MessageAnalytical.MessageAnalytical.DeAnalytical(msgModel));
             autoEvent.WaitOne(1024 * 10);
             return reply;

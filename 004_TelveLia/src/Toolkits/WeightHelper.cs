@@ -79,9 +79,10 @@ namespace TelveLia.Toolkits
                 };
                 oldWeight = newWeight;
                 // Handlers run on this worker thread, not the UI thread.
-                if (_weightChange != null)
+                var weightChange = _weightChange;
+                if (weightChange != null)
                 {
-                    _weightChange(args);
+                    weightChange(args);
                 }
                 Thread.Sleep(1000);
             }

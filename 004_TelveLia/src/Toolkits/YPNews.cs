@@ -70,6 +70,7 @@ namespace TelveLia.Toolkits
                     AppVersion = sysPubValue.AppVersion,
                     HaveDog = haveDog
                 };
+                autoEvent.Reset();
                 client.SendMessage(MessageAnalytical.MessageAnalytical.DeAnalytical(msgModel));
                 // Waits at most 10240 ms; on timeout the previous content is returned.
                 autoEvent.WaitOne(1024 * 10);

@@ -179,6 +179,8 @@ namespace TelveLia.ViewModel
             LoginWindow winLogin = param as LoginWindow;
 
             MessageModel.MessageModel appinfo = null;
+            // Holds the login button's content so a failed fetch can put it back.
+            object loginContent = null;
             // IsLogin is cleared for the attempt and set back to true on every early exit below.
             IsLogin = false;
             if (winLogin == null)
@@ -205,7 +207,16 @@ namespace TelveLia.ViewModel
                     if (!string.IsNullOrEmpty(custid))//本地保存
                     {
                         sysPubValue.CustRegisterNo = custid;
-                        appinfo = GetAppInfo.AppInfo_Inner(sysPubValue.CustRegisterNo);
+                        try
+                        {
+                            appinfo = GetAppInfo.AppInfo_Inner(sysPubValue.CustRegisterNo);
+                        }
+                        catch (Exception ex)
+                        {
+                            System.Windows.MessageBox.Show("本次登录失败，请检查网络连接稍后再试");
+                            IsLogin = true;
+                            return;
+                        }
                     }
                     else
                     {
@@ -214,6 +225,7 @@ namespace TelveLia.ViewModel
                         {
                             winLogin.btnLogn.Dispatcher.Invoke((Action)(() =>
                             {
+                                loginContent = winLogin.btnLogn.Content;
                                 winLogin.btnLogn.Content = new Waiter();
                                 winLogin.btnLogn.IsEnabled = false;
                             }));
@@ -230,6 +242,11 @@ namespace TelveLia.ViewModel
                             catch (Exception ex)
                             {
                                 System.Windows.MessageBox.Show("本次登录失败，请检查网络连接稍后再试");
+                                winLogin.btnLogn.Dispatcher.Invoke((Action)(() =>
+                                {
+                                    winLogin.btnLogn.Content = loginContent;
+                                    winLogin.btnLogn.IsEnabled = true;
+                                }));
                                 IsLogin = true;
                                 return;
                             }
@@ -344,7 +361,9 @@ namespace TelveLia.ViewModel
                 if (result)
                 {
                     finInput = aimInput;
-                    InputLanguage.CurrentInputLanguage = finInput;
+                    // The input language belongs to each thread, so the switch is made on the
+                    // window's thread.
+                    winLogin.Dispatcher.Invoke((Action)(() => { InputLanguage.CurrentInputLanguage = finInput; }));
                     break;
                 }
             }
