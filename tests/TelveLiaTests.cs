@@ -93,6 +93,26 @@ namespace Tests
         }
 
         [Fact]
+        public void SmsGatewayDownIsAFailedSend()
+        {
+            string configFile = Path.Combine(standIns.Dir, "gateway-down.config");
+            File.WriteAllText(configFile, File.ReadAllText(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile).Replace("127.0.0.1:8033", "127.0.0.1:8039"));
+            var domain = AppDomain.CreateDomain("gateway-down", null,
+                new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = configFile });
+            try
+            {
+                domain.DoCallBack(SendTheRegistrationCode);
+                Assert.NotEqual("00", (string)domain.GetData("code"));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        static void SendTheRegistrationCode() => AppDomain.CurrentDomain.SetData("code", new SendMS().SendS("13800000001", ""));
+
+        [Fact]
         public void ErrorReportIsMailed()
         {
             EmailHelper.Send(SendEmailInfo.GetModel("Object reference not set to an instance of an object."));

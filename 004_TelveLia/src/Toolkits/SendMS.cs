@@ -8,7 +8,7 @@ namespace TelveLia.Toolkits
     class SendMS
     {
         /// <summary>
-        /// 通过短信网关(appSettings SmsUrl)发送短信，内容为空时发送本机注册码。返回网关的代码，"00" 为发送成功
+        /// 通过短信网关(appSettings SmsUrl)发送短信，内容为空时发送本机注册码。返回网关的代码，"00" 为发送成功；网关无法连接时返回错误信息
         /// </summary>
         public string SendS(string phone, string content)
         {
@@ -21,7 +21,14 @@ namespace TelveLia.Toolkits
                 NameValueCollection values = new NameValueCollection();
                 values.Add("phone", phone);
                 values.Add("content", content);
-                return Encoding.UTF8.GetString(client.UploadValues(ConfigurationManager.AppSettings["SmsUrl"], values)).Trim();
+                try
+                {
+                    return Encoding.UTF8.GetString(client.UploadValues(ConfigurationManager.AppSettings["SmsUrl"], values)).Trim();
+                }
+                catch (WebException ex)
+                {
+                    return ex.Message;
+                }
             }
         }
     }
