@@ -18,7 +18,7 @@ import sys
 
 HERE = os.path.dirname(os.path.abspath(__file__))
 DB = sys.argv[1] if len(sys.argv) > 1 else "idcard.db"
-SCHEMA = sys.argv[2] if len(sys.argv) > 2 else os.path.join(HERE, "..", "002_ConsoleApplication2", "IDCard.sql")
+SCHEMA = sys.argv[2] if len(sys.argv) > 2 else os.path.join(HERE, "..", "ConsoleApplication2", "IDCard.sql")
 SELECT_INTO = re.compile(r"^\s*select\s+\*\s+into\s+(\S+)\s+from\s+(.*)$", re.I | re.S)
 
 

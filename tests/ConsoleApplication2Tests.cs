@@ -13,7 +13,7 @@ namespace Tests
         readonly StandIns standIns;
         public ConsoleApplication2Tests(StandIns standIns) { this.standIns = standIns; }
 
-        static readonly string Exe = Path.Combine(StandIns.Root, "002_ConsoleApplication2", "bin", StandIns.Config, "net48", "ConsoleApplication2.exe");
+        static readonly string Exe = Path.Combine(StandIns.Root, "ConsoleApplication2", "bin", StandIns.Config, "net48", "ConsoleApplication2.exe");
 
         Process Run(string workDir, string cardFile, string exe = null)
         {
