@@ -10,41 +10,7 @@ namespace TelveLia.Toolkits
         /// Signature of WeightChange handlers; each receives the previous and the new weight.
         /// </summary>
         public delegate void DG_ReaderWeight(ReaderWeightArgs args);
-        private DG_ReaderWeight _weightChange;
-
-        public event DG_ReaderWeight WeightChange
-        {
-            add
-            {
-                // Lock-free subscribe: retry Combine until no other thread has replaced the
-                // delegate between the read and the CompareExchange.
-                var helper = _weightChange;
-
-                DG_ReaderWeight comparand, value2;
-                do
-                {
-                    comparand = helper;
-                    value2 = (DG_ReaderWeight)Delegate.Combine(comparand, value);
-                    helper = Interlocked.CompareExchange(ref _weightChange, value2, comparand);
-                }
-                while (comparand != helper);
-            }
-            remove
-            {
-                // Same retry loop as add, using Remove; removing a handler that is not subscribed
-                // leaves the list unchanged.
-                var helper = _weightChange;
-
-                DG_ReaderWeight comparand, value2;
-                do
-                {
-                    comparand = helper;
-                    value2 = (DG_ReaderWeight)Delegate.Remove(comparand, value);
-                    helper = Interlocked.CompareExchange(ref _weightChange, value2, comparand);
-                }
-                while (comparand != helper);
-            }
-        }
+        public event DG_ReaderWeight WeightChange;
         /// <summary>
         /// Last reported weight; starts at 0 so the first reading always differs from it and is
         /// raised.
@@ -79,7 +45,7 @@ namespace TelveLia.Toolkits
                 };
                 oldWeight = newWeight;
                 // Handlers run on this worker thread, not the UI thread.
-                var weightChange = _weightChange;
+                var weightChange = WeightChange;
                 if (weightChange != null)
                 {
                     weightChange(args);
