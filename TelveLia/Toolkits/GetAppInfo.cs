@@ -34,7 +34,7 @@ namespace TelveLia.Toolkits
             msgList.AddRange(msgs);
         }
 
-        static void client_ReceiveFinsh(object arg1, Socket arg2)
+        static void client_ReceiveFinsh(object sender, Socket client)
         {
             reply = MessageAnalytical.MessageAnalytical.Analytical(msgList.ToArray());
             msgList.Clear();

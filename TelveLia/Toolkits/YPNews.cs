@@ -45,7 +45,7 @@ namespace TelveLia.Toolkits
             msgList.AddRange(msgs);
         }
 
-        static void client_ReceiveFinsh(object arg1, Socket arg2)
+        static void client_ReceiveFinsh(object sender, Socket client)
         {
             // Parses the whole buffered reply, then clears it so the next request starts empty.
             MessageModel.MessageModel msgModel = MessageAnalytical.MessageAnalytical.Analytical(msgList.ToArray());
