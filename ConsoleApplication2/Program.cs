@@ -221,9 +221,8 @@ namespace ConsoleApplication2
                     if (IsAuthenticate && IsRead_Content)
                     {
                         getEffectedDate(value, cbDataSize);
-                        String s=value.ToString();
+                        Start = value.ToString();
                         getExpiredDate(value, cbDataSize);
-                        Start = s;
                         End = value.ToString();
                     }
                     // "##" makes this a SQL Server global temporary table, visible to other
@@ -304,7 +303,7 @@ namespace ConsoleApplication2
                     {
                         con.Close();
                     }
-                    System.Threading.Thread.Sleep(10);          
+                    Thread.Sleep(10);          
                     logHelper.Write("操作成功!");
                 }
             }
@@ -343,7 +342,6 @@ namespace ConsoleApplication2
        /// </summary>
        static void DoRead_Content()
         {
-            StringBuilder value = new StringBuilder(cbDataSize);
             Int32 iRt = Read_Content(1);
             if (iRt == 1)
             {

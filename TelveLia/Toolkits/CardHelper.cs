@@ -142,7 +142,7 @@ namespace TelveLia.Toolkits
             {
                 int dataLength = (int)imgFile.Length;
                 byte[] datab = new byte[dataLength];
-                int dataRead = imgFile.Read(datab, 0, datab.Length);
+                imgFile.Read(datab, 0, datab.Length);
                 // The reader's struct and the service contract are different types, so each field
                 // is copied by hand.
                 PERSONINFOW newPerson = new PERSONINFOW();
@@ -168,10 +168,9 @@ namespace TelveLia.Toolkits
         /// </summary>
         public void CloseCardReader()
         {
-            int retValue;
             System.Text.StringBuilder strendDescription = new System.Text.StringBuilder(maxErrorTextLen);
 
-            retValue = Card2.CloseCardReader();
+            Card2.CloseCardReader();
 
             Card2.GetErrorTextW(strendDescription, maxErrorTextLen);
 

@@ -329,7 +329,6 @@ namespace TelveLia.ViewModel
             }
         
 
-            int interLanIndex = InputLanguage.InstalledInputLanguages.Count;  //测试输入法总数
             // ClashInputs is a '|'-separated list of substrings matched case-insensitively against
             // layout names.
             string[] strArray = ConfigurationManager.AppSettings["ClashInputs"].Split(new char[] { '|' });  //和谐输入法
