@@ -68,14 +68,14 @@ namespace TelveLia.Toolkits
             int retValue;
 
 
-            System.Text.StringBuilder strendDescription = new System.Text.StringBuilder(maxErrorTextLen);
+            System.Text.StringBuilder errorText = new System.Text.StringBuilder(maxErrorTextLen);
 
             retValue = Card2.OpenCardReader(0, 2, 115200);
 
             // ResultMessage is refreshed after every reader call, whether it succeeded or failed.
-            Card2.GetErrorTextW(strendDescription, maxErrorTextLen);
+            Card2.GetErrorTextW(errorText, maxErrorTextLen);
 
-            ResultMessage = strendDescription.ToString();
+            ResultMessage = errorText.ToString();
             return retValue;
         }
         /// <summary>
@@ -86,7 +86,7 @@ namespace TelveLia.Toolkits
         {
             Card2.PERSONINFOW personInfo = new Card2.PERSONINFOW();
             int retValue;
-            System.Text.StringBuilder strendDescription = new System.Text.StringBuilder(maxErrorTextLen);
+            System.Text.StringBuilder errorText = new System.Text.StringBuilder(maxErrorTextLen);
 
 
             // A Bitmap loaded from a file keeps that file locked until disposed. Releasing it
@@ -99,9 +99,9 @@ namespace TelveLia.Toolkits
 
             retValue = Card2.GetPersonMsgW(ref personInfo, ImagePath);
 
-            Card2.GetErrorTextW(strendDescription, maxErrorTextLen);
+            Card2.GetErrorTextW(errorText, maxErrorTextLen);
 
-            ResultMessage = strendDescription.ToString();
+            ResultMessage = errorText.ToString();
 
             // On success the dates are reformatted and the photo is loaded and uploaded. On
             // failure the dates are blanked, so callers never get unformatted date strings.
@@ -168,13 +168,13 @@ namespace TelveLia.Toolkits
         /// </summary>
         public void CloseCardReader()
         {
-            System.Text.StringBuilder strendDescription = new System.Text.StringBuilder(maxErrorTextLen);
+            System.Text.StringBuilder errorText = new System.Text.StringBuilder(maxErrorTextLen);
 
             Card2.CloseCardReader();
 
-            Card2.GetErrorTextW(strendDescription, maxErrorTextLen);
+            Card2.GetErrorTextW(errorText, maxErrorTextLen);
 
-            ResultMessage = strendDescription.ToString();
+            ResultMessage = errorText.ToString();
 
         }
 
