@@ -532,10 +532,10 @@ namespace TelveLia.ViewModel
             sysPubValue.CompanyName = result.CompanyName;
             sysPubValue.HaveDog = result.HaveDog;
 
-            TelveLia.Toolkits.SendMS sms = new TelveLia.Toolkits.SendMS();
-            string ss = sms.SendS(phone, "");
+            SendMS sms = new SendMS();
+            string sendCode = sms.SendS(phone, "");
             // Only the reply "00" counts as a successful send.
-            if (ss == "00")
+            if (sendCode == "00")
             {
                 smsFlag = true;
                 MessageBox.Show("申请注册码已发送到注册手机上，请索取后输入验证码");
